@@ -51,8 +51,7 @@ namespace FemaleTroops
         {
             if (kvp.TryGetValue(name, out string str))
             {
-                // Only the exact lowercase text "true" turns a flag on. "True", "1" or " true"
-                // with a space after '=' all read as false.
+                // Only the exact lowercase text "true" turns a flag on. "True" or "1" read as false.
                 return str == "true";
             }
 
@@ -123,8 +122,6 @@ namespace FemaleTroops
         {
             if (line.Contains("#"))
             {
-                // Trimming the whole line also drops trailing spaces from the value, but spaces
-                // after '=' remain.
                 line = line.Split('#')[0].Trim();
             }
 
@@ -135,7 +132,7 @@ namespace FemaleTroops
             }
 
             var name = s[0].Trim();
-            var value = s[1];
+            var value = s[1].Trim();
 
             return (name, value);
         }

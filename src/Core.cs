@@ -38,9 +38,8 @@ namespace FemaleTroops
 
             if (config.TargetCultures.Length > 0)
             {
-                // Culture ids are compared without lowercasing, while config entries are
-                // lowercased, so only lowercase culture ids can match.
-                list = list.Where(c => c.Culture != null && config.TargetCultures.Contains(c.Culture.StringId));
+                // Culture ids are lowercased to match the lowercased config entries.
+                list = list.Where(c => c.Culture != null && config.TargetCultures.Contains(c.Culture.StringId.ToLower()));
             }
 
             if (config.DoHeroes)
@@ -51,6 +50,11 @@ namespace FemaleTroops
             if (config.DoArchers)
             {
                 davaluto.AddRange(list.Where(c => c.IsArcher));
+            }
+
+            if (config.DoInfantry)
+            {
+                davaluto.AddRange(list.Where(c => c.IsInfantry));
             }
 
             if (config.DoSoldiers)

@@ -28,6 +28,7 @@ namespace FemaleTroops.Tests
                 "HideHelmet=false # true = Will hide the helmet",
                 "TargetCultures=Battania; Khuzait ",
                 "TargetUnits=",
+                "ToMale = true",
             });
 
             var c = Config.LoadFromFile();
@@ -37,6 +38,7 @@ namespace FemaleTroops.Tests
             Assert.False(c.DoArchers);
             Assert.False(c.HideHelmet);
             Assert.True(c.DoCavalry);
+            Assert.True(c.ToMale);
             Assert.Equal(new[] { "battania", "khuzait" }, c.TargetCultures);
             Assert.Empty(c.TargetUnits);
         }

@@ -9,7 +9,7 @@ namespace FemaleTroops.Tests
 {
     public class CoreTests : InTempDirectory
     {
-        private static readonly string[] KindFlags = { "DoHeroes", "DoSoldiers", "DoArchers", "DoCavalry" };
+        private static readonly string[] KindFlags = { "DoHeroes", "DoInfantry", "DoSoldiers", "DoArchers", "DoCavalry" };
 
         private static CharacterObject Unit(string id, string culture = "empire") =>
             new CharacterObject { StringId = id, Culture = culture == null ? null : new CultureObject { StringId = culture } };
@@ -41,7 +41,7 @@ namespace FemaleTroops.Tests
         public void TargetsPickUnitsAndCulturesNarrowKinds()
         {
             var listed = Unit("Khuzait_Lord", "khuzait");
-            var picked = Unit("imperial_recruit");
+            var picked = Unit("imperial_recruit", "Empire");
             var otherCulture = Unit("battanian_volunteer", "battania");
             var noCulture = Unit("deserter", null);
             picked.IsSoldier = otherCulture.IsSoldier = noCulture.IsSoldier = true;
@@ -56,17 +56,19 @@ namespace FemaleTroops.Tests
 
         [Theory]
         [InlineData("DoHeroes")]
+        [InlineData("DoInfantry")]
         [InlineData("DoSoldiers")]
         [InlineData("DoArchers")]
         [InlineData("DoCavalry")]
         public void EachKindFlagChangesOnlyItsKind(string flag)
         {
             var hero = Unit("hero");
+            var looter = Unit("looter", "looters");
             var soldier = Unit("soldier");
             var archer = Unit("archer");
             var cavalry = Unit("cavalry");
-            hero.IsHero = soldier.IsSoldier = archer.IsArcher = cavalry.IsMounted = true;
-            var units = new[] { hero, soldier, archer, cavalry };
+            hero.IsHero = looter.IsInfantry = soldier.IsSoldier = archer.IsArcher = cavalry.IsMounted = true;
+            var units = new[] { hero, looter, soldier, archer, cavalry };
 
             Run(KindFlags.Select(f => f + (f == flag ? "=true" : "=false")).ToArray(), units);
 

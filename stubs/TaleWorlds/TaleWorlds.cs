@@ -114,6 +114,7 @@ namespace TaleWorlds.CampaignSystem
         public bool IsPlayerCharacter { get; set; }
         public CultureObject Culture { get; set; }
         public bool IsHero { get; set; }
+        public bool IsInfantry { get; set; }
         public bool IsSoldier { get; set; }
         public bool IsArcher { get; set; }
         public bool IsMounted { get; set; }
