@@ -46,11 +46,12 @@ module.OnGameInitializationFinished(game);
 foreach (var c in game.ObjectManager.GetObjectTypeList<CharacterObject>())
 {
     var head = c.Equipment.GetEquipmentFromSlot(EquipmentIndex.Head);
-    MetaMesh mesh = null;
+    var helmet = "no helmet";
     if (!head.IsEmpty)
     {
+        MetaMesh mesh = null;
         MetaMesh.GetMultiMesh(head.Item.MultiMeshName, ref mesh);
+        helmet = $"helmet {mesh.MeshCount} meshes, hair cover {head.Item.ArmorComponent.HairCoverType}, beard cover {head.Item.ArmorComponent.BeardCoverType}";
     }
-    var helmet = head.IsEmpty ? "no helmet" : $"helmet {mesh.MeshCount} meshes, hair cover {head.Item.ArmorComponent.HairCoverType}, beard cover {head.Item.ArmorComponent.BeardCoverType}";
     Console.WriteLine($"{c.StringId} {c.Culture.StringId} {(c.IsFemale ? "female" : "male")} {helmet}");
 }
