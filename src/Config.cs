@@ -29,10 +29,10 @@ namespace FemaleTroops
 
             var c = new Config();
 
-            // Every line must split into exactly one name and one value, so a blank line or a line
-            // with two '=' throws. A name repeated on two lines also throws when the dictionary is
-            // built.
-            var kvp = File.ReadAllLines(CONFIG_FILE_NAME).Select(l => FromLine(l)).ToDictionary(l1 => l1.Item1, l2 => l2.Item2);
+            // Blank and comment-only lines are skipped. Every other line must split into exactly one
+            // name and one value, so a line with two '=' throws. A name repeated on two lines also
+            // throws when the dictionary is built.
+            var kvp = File.ReadAllLines(CONFIG_FILE_NAME).Where(l => l.Split('#')[0].Trim().Length > 0).Select(l => FromLine(l)).ToDictionary(l1 => l1.Item1, l2 => l2.Item2);
             c.HideHelmet = GetBoolean(kvp, nameof(HideHelmet), c.HideHelmet);
             c.DoHeroes = GetBoolean(kvp, nameof(DoHeroes), c.DoHeroes);
             c.DoCompanions = GetBoolean(kvp, nameof(DoCompanions), c.DoCompanions);

@@ -23,6 +23,8 @@ namespace FemaleTroops.Tests
             File.WriteAllLines("femaletroops.ini", new[]
             {
                 "DoHeroes=true",
+                "",
+                "# my edits",
                 "DoSoldiers=True",
                 "DoArchers=1",
                 "HideHelmet=false # true = Will hide the helmet",
