@@ -29,12 +29,12 @@ namespace FemaleTroops
 
             var list = g.ObjectManager.GetObjectTypeList<CharacterObject>().AsQueryable().Where(c => !c.IsPlayerCharacter);
 
-            var davaluto = new List<CharacterObject>();
+            var targets = new List<CharacterObject>();
 
             // Listed units are collected before the culture and kind filters, so they change
             // whatever their culture or kind. Their ids are lowercased to match the lowercased
             // config entries.
-            davaluto.AddRange(list.Where(c => config.TargetUnits.Contains(c.StringId.ToLower())));
+            targets.AddRange(list.Where(c => config.TargetUnits.Contains(c.StringId.ToLower())));
 
             if (config.TargetCultures.Length > 0)
             {
@@ -44,31 +44,31 @@ namespace FemaleTroops
 
             if (config.DoHeroes)
             {
-                davaluto.AddRange(list.Where(c => c.IsHero));
+                targets.AddRange(list.Where(c => c.IsHero));
             }
 
             if (config.DoArchers)
             {
-                davaluto.AddRange(list.Where(c => c.IsArcher));
+                targets.AddRange(list.Where(c => c.IsArcher));
             }
 
             if (config.DoInfantry)
             {
-                davaluto.AddRange(list.Where(c => c.IsInfantry));
+                targets.AddRange(list.Where(c => c.IsInfantry));
             }
 
             if (config.DoSoldiers)
             {
-                davaluto.AddRange(list.Where(c => c.IsSoldier));
+                targets.AddRange(list.Where(c => c.IsSoldier));
             }
 
             if (config.DoCavalry)
             {
-                davaluto.AddRange(list.Where(c => c.IsMounted));
+                targets.AddRange(list.Where(c => c.IsMounted));
             }
 
             // A unit matching several rules, such as a mounted archer, is changed once.
-            foreach (var tg in davaluto.DistinctBy(c => c.StringId))
+            foreach (var tg in targets.DistinctBy(c => c.StringId))
             {
                 tg.IsFemale = !config.ToMale;
 
