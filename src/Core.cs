@@ -27,7 +27,7 @@ namespace FemaleTroops
         {
             var config = Config.LoadFromFile();
 
-            var list = g.ObjectManager.GetObjectTypeList<CharacterObject>().AsQueryable().Where(c => !c.IsPlayerCharacter);
+            var list = g.ObjectManager.GetObjectTypeList<CharacterObject>().Where(c => !c.IsPlayerCharacter);
 
             var targets = new List<CharacterObject>();
 
